@@ -24,9 +24,7 @@ public class PlayerController : MonoBehaviour {
     }
 
     private void HandleHouse() {
-        // The axis is read every frame, so a held button toggles the house on each frame it stays
-        // above zero.
-        if (Input.GetAxis("Fire1") > 0) {
+        if (Input.GetButtonDown("Fire1")) {
             if (!openedHouse) {
                 HouseFlip.instance.OpenHouse();
             } else {

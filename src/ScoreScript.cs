@@ -36,7 +36,7 @@ public class ScoreScript : MonoBehaviour
         // below.
         TargetSpawner.instance.noOfSpawnedItems--;
         if (collision.tag!="Player"){
-            Destroy(collision);
+            Destroy(collision.gameObject);
             // Each delivered item adds 5 seconds, capped at the slider's maximum.
             GameManager.instance.timer.value +=5;
             if(GameManager.instance.timer.value >= GameManager.instance.timer.maxValue)

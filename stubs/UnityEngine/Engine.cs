@@ -113,6 +113,7 @@ namespace UnityEngine {
         public static float GetAxisRaw(string axisName) => (GetKey(axes[axisName].plus) ? 1 : 0) - (GetKey(axes[axisName].minus) ? 1 : 0);
         public static bool GetKey(KeyCode key) => Engine.held.Contains(key);
         public static bool GetKeyUp(KeyCode key) => Engine.before.Contains(key) && !GetKey(key);
+        public static bool GetButtonDown(string buttonName) => GetKey(axes[buttonName].plus) && !Engine.before.Contains(axes[buttonName].plus);
     }
 
     public class Rigidbody2D : Component {

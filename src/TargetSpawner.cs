@@ -74,7 +74,7 @@ public class TargetSpawner : MonoBehaviour
     private void SpawnPrefab(){        
 
         // Once the queue is used up, the timer keeps cycling but nothing more spawns.
-        if(prefabIndex < noOfSpawnedItems)
+        if(prefabIndex < spawnQueue.Length)
         {
             if(spawnQueue[prefabIndex]!=null){
             Transform spawnPos = spawnLocations[Random.Range(0,spawnLocations.Length)].transform;

@@ -72,13 +72,16 @@ namespace UnityEngine {
         static void Physics() {
             var active = objects.Where(o => o.activeInHierarchy).ToList();
             var boxes = active.SelectMany(o => o.components.OfType<BoxCollider2D>()).ToList();
-            foreach (var rb in active.SelectMany(o => o.components.OfType<Rigidbody2D>()).ToList()) rb.Step(boxes);
+            var body = boxes.ToDictionary(b => b, b => b.body);
+            var ground = boxes.Where(b => !b.isTrigger && body[b] == null).ToList();
+            foreach (var rb in active.SelectMany(o => o.components.OfType<Rigidbody2D>()).ToList())
+                rb.Step(boxes.Where(b => !b.isTrigger && body[b] == rb), ground);
 
             var overlapping = new HashSet<(BoxCollider2D, BoxCollider2D)>();
             for (var i = 0; i < boxes.Count; i++)
                 for (var j = i + 1; j < boxes.Count; j++) {
                     BoxCollider2D a = boxes[i], b = boxes[j];
-                    if (a.isTrigger != b.isTrigger && a.Overlaps(b) && (a.body != null || b.body != null) && a.body != b.body) overlapping.Add((a, b));
+                    if (a.isTrigger != b.isTrigger && a.Overlaps(b) && (body[a] != null || body[b] != null) && body[a] != body[b]) overlapping.Add((a, b));
                 }
             foreach (var p in overlapping) Send(p, touching.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             // A pair whose collider was deactivated or destroyed is dropped without a message.
@@ -141,7 +144,7 @@ namespace UnityEngine {
         public bool IsSleeping() => asleep;
         public void WakeUp() => asleep = false;
 
-        internal void Step(List<BoxCollider2D> boxes) {
+        internal void Step(IEnumerable<BoxCollider2D> own, List<BoxCollider2D> ground) {
             var dt = Time.deltaTime;
             if (!asleep) {
                 velocity = new Vector2(velocity.x + force.x / mass * dt, velocity.y + (force.y / mass - 9.81f * gravityScale) * dt);
@@ -150,8 +153,7 @@ namespace UnityEngine {
                 transform.position = start + new Vector3(velocity.x, velocity.y, 0) * dt;
                 rotation += angularVelocity * dt;
                 // A move that ends inside solid ground is undone.
-                var own = boxes.Where(b => !b.isTrigger && b.body == this);
-                if (own.Any(o => boxes.Any(g => !g.isTrigger && g.body == null && o.Overlaps(g)))) {
+                if (own.Any(o => ground.Any(o.Overlaps))) {
                     transform.position = start;
                     velocity = new Vector2(0, 0);
                 }

@@ -15,6 +15,9 @@ public class ScoreScript : MonoBehaviour
     }
 
     private void OnTriggerEnter2D(Collider2D collision) {
+        // The player entering the zone delivers nothing, so it counts nothing.
+        if (collision.tag=="Player")
+            return;
         // Counting goes by object name. "Human" and "car" match TargetSpawner's switch, and any
         // other name counts as a human.
         switch(collision.name){
@@ -32,8 +35,7 @@ public class ScoreScript : MonoBehaviour
                         break;
             
         }
-        // Any entry, the player included, lowers the remaining count. The win triggers at zero or
-        // below.
+        // Each delivery lowers the remaining count. The win triggers at zero or below.
         TargetSpawner.instance.noOfSpawnedItems--;
         if (collision.tag!="Player"){
             Destroy(collision.gameObject);

@@ -80,6 +80,9 @@ public class TargetSpawner : MonoBehaviour
             Transform spawnPos = spawnLocations[Random.Range(0,spawnLocations.Length)].transform;
             
             GameObject o = Instantiate(spawnQueue[prefabIndex], spawnPos.position, Quaternion.identity);
+            // The engine names a copy "<name>(Clone)"; the item takes the prefab's own name, which
+            // ScoreScript counts by.
+            o.name = spawnQueue[prefabIndex].name;
             // Each spawned item is parented to its spawn point and moves with it.
             o.transform.SetParent(spawnPos);
         }

@@ -105,9 +105,10 @@ public class GameManager : MonoBehaviour
 
         if (Input.GetKeyUp(KeyCode.Escape))
             {
-                // Escape toggles the menu and the pause together.
+                // Escape toggles the menu and the pause together. Once the win or lose screen shows,
+                // the game stays paused.
                 mainMenuEnabled = !mainMenuEnabled;
-                isPaused = !isPaused;
+                isPaused = !isPaused || winScreen.activeSelf;
             }
 
         if (mainMenuEnabled)

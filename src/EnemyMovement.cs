@@ -23,7 +23,9 @@ public class EnemyMovement : MonoBehaviour {
     }
 
     public IEnumerator RandomizeMovement(){
-        Flip();
+        // A paused walker keeps its facing.
+        if (!GameManager.instance.isPaused)
+            Flip();
         // Random.Range with two ints excludes the upper bound, so the wait is a whole 1 to 4
         // seconds.
         yield return new WaitForSeconds(Random.Range(1, 5));

@@ -41,13 +41,11 @@ public class PlayerMovement : MonoBehaviour {
 
         float xStore = Input.GetAxis("Horizontal") * baseMovementSpeed;
 
-        var aRef = Vector3.up * yStore;
-        var bRef = new Vector3(xStore,0,0);
         // Hard mode only adds forces. Tilt comes from pushing down on one upper corner, so the
         // body keeps drifting and spinning.
         if(dificultMode){
-            theRB.AddForce(aRef);
-            theRB.AddForce(bRef);
+            theRB.AddForce(Vector3.up * yStore);
+            theRB.AddForce(new Vector3(xStore,0,0));
             if(Input.GetKey(KeyCode.Q)){
                 theRB.AddForceAtPosition(Vector3.down * torqueSpeed, transform.position + new Vector3(-1,1,0));
             }
@@ -57,9 +55,8 @@ public class PlayerMovement : MonoBehaviour {
             return;
         }
 
-        Vector2 bRef2 = new Vector2(xStore, (yStore));
         // Normal mode sets velocity directly, so the craft stops as soon as input ends.
-        theRB.velocity = bRef2;
+        theRB.velocity = new Vector2(xStore, yStore);
 
         if(Input.GetKey(KeyCode.Q)){
             theRB.angularVelocity = 0;
@@ -71,10 +68,8 @@ public class PlayerMovement : MonoBehaviour {
             theRB.angularVelocity = 0;
                 theRB.rotation -= torqueSpeed * Time.deltaTime * Mathf.Rad2Deg;
         }
-        var left = -45f;
-        var right = 45f;
 
-        theRB.rotation = Mathf.Clamp(theRB.rotation,left, right);         
+        theRB.rotation = Mathf.Clamp(theRB.rotation,-45f, 45f);         
     }
 
     // Update is called once per frame

@@ -22,8 +22,7 @@ public class PlayerMovement : MonoBehaviour {
         setMapLimit(playArea.localBounds.min, playArea.localBounds.max);
 
         // A missing key reads as 0, so the mode is normal unless "dificult" is exactly 1.
-        int d = PlayerPrefs.GetInt("dificult");
-        if(d == 1){
+        if(PlayerPrefs.GetInt("dificult") == 1){
             dificultMode = true;
         }else
         dificultMode = false;

@@ -37,13 +37,11 @@ public class ScoreScript : MonoBehaviour
         }
         // Each delivery lowers the remaining count. The win triggers at zero or below.
         TargetSpawner.instance.noOfSpawnedItems--;
-        if (collision.tag!="Player"){
-            Destroy(collision.gameObject);
-            // Each delivered item adds 5 seconds, capped at the slider's maximum.
-            GameManager.instance.timer.value +=5;
-            if(GameManager.instance.timer.value >= GameManager.instance.timer.maxValue)
-                        GameManager.instance.timer.value = GameManager.instance.timer.maxValue;
-            }
+        Destroy(collision.gameObject);
+        // Each delivered item adds 5 seconds, capped at the slider's maximum.
+        GameManager.instance.timer.value +=5;
+        if(GameManager.instance.timer.value >= GameManager.instance.timer.maxValue)
+                    GameManager.instance.timer.value = GameManager.instance.timer.maxValue;
         if(!(TargetSpawner.instance.noOfSpawnedItems>0)){
             GameManager.instance.Win();
         }
